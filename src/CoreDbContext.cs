@@ -1,37 +1,33 @@
 #nullable enable
-using Core.Metrics;
 using Microsoft.EntityFrameworkCore;
 using Core.Persistence.Entities;
-using Core.Persistence.Entities.CertificateChain;
-using Core.Persistence.Entities.ClientKeys;
-using Core.Persistence.Entities.ClientRules;
-using Core.Persistence.Entities.Enrollments;
-using Core.Persistence.Entities.FeatureFlags;
-using Core.Persistence.Entities.Files;
-using Core.Persistence.Entities.Groups;
 using Core.Persistence.Entities.Identity;
-using Core.Persistence.Entities.Jobs;
-using Core.Persistence.Entities.JobStates;
-using Core.Persistence.Entities.KeyStore;
-using Core.Persistence.Entities.Licences;
-using Core.Persistence.Entities.NodeConfigs;
-using Core.Persistence.Entities.NodeRules;
-using Core.Persistence.Entities.NodeStates;
-using Core.Persistence.Entities.Nodes;
-using Core.Persistence.Entities.SessionMetrics;
-using Core.Persistence.Entities.Sessions;
-using Core.Persistence.Entities.SoftwareUpdates;
-using Core.Persistence.Entities.Triggers;
 using Core.Persistence.Entities.Users;
-using Core.Persistence.Services;
 using Microsoft.Extensions.DependencyInjection;
 
 namespace Core.Persistence
 {
     public partial class CoreDbContext : DbContext
     {
+        public CoreDbContext(DbContextOptions<CoreDbContext> options)
+            : base(options)
+        {
+        }
+
+        // The migrations name every table and column in snake_case (user_uid, method_uid).
+        protected override void OnConfiguring(DbContextOptionsBuilder optionsBuilder)
+        {
+            optionsBuilder.UseSnakeCaseNamingConvention();
+        }
+
         protected override void OnModelCreating(ModelBuilder modelBuilder)
         {
+            modelBuilder.Entity<IdentityUserEntity>(entity =>
+            {
+                entity.ToTable("users", "identity");
+                entity.HasKey(x => x.UserUid);
+            });
+
             modelBuilder.Entity<UserPreferenceEntity>(entity =>
             {
                 entity.ToTable("user_preferences", "identity");
@@ -149,6 +145,7 @@ namespace Core.Persistence
                 entity.HasKey(x => x.PermissionKey);
             });
 
+            ConfigureIdentityPasskeyEntities(modelBuilder);
         }
     }
 }

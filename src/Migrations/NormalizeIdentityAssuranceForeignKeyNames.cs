@@ -1,3 +1,7 @@
+#pragma warning disable CS1591
+
+using Core.Persistence;
+using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.Infrastructure;
 using Microsoft.EntityFrameworkCore.Migrations;
 

@@ -1,0 +1,6 @@
+namespace Core.Persistence.Entities.Identity;
+
+public class CoreIdentityPermissionEntity
+{
+    public string PermissionKey { get; set; } = "";
+}

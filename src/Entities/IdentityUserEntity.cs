@@ -1,0 +1,6 @@
+namespace Core.Persistence.Entities;
+
+public class IdentityUserEntity
+{
+    public Guid UserUid { get; set; }
+}
