@@ -7,6 +7,8 @@ namespace Core.Persistence.Tests;
 /// <summary>Gives each test a database of its own on the server that CORE_DB_CONNECTION names.</summary>
 public abstract class DatabaseTest : IDisposable
 {
+    protected static readonly DateTime Expiry = new(2026, 12, 13, 10, 30, 0, DateTimeKind.Utc);
+
     readonly string connection = new NpgsqlConnectionStringBuilder(Environment.GetEnvironmentVariable("CORE_DB_CONNECTION"))
     {
         Database = "core_test_" + Guid.NewGuid().ToString("N"),

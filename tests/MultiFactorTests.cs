@@ -6,8 +6,6 @@ namespace Core.Persistence.Tests;
 
 public class MultiFactorTests : DatabaseTest
 {
-    static readonly DateTime Expiry = new(2026, 12, 13, 10, 30, 0, DateTimeKind.Utc);
-
     public MultiFactorTests() => Migrate();
 
     static IdentityMultiFactorChallengeEntity Challenge(Guid userUid, Guid? methodUid, string tokenHash) => new()

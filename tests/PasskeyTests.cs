@@ -6,8 +6,6 @@ namespace Core.Persistence.Tests;
 
 public class PasskeyTests : DatabaseTest
 {
-    static readonly DateTime Expiry = new(2026, 12, 13, 10, 30, 0, DateTimeKind.Utc);
-
     public PasskeyTests() => Migrate();
 
     static IdentityPasskeyEntity Passkey(Guid userUid, string relyingPartyId, byte[] credentialId) => new()
