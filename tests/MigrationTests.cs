@@ -66,7 +66,6 @@ public class MigrationTests : DatabaseTest
         Assert.Equal(LowerCaseForeignKeys, ForeignKeys());
 
         Migrate("0");
-        using var db = NewContext();
-        Assert.Equal(0, db.Database.SqlQueryRaw<int>("SELECT count(*)::int AS \"Value\" FROM pg_tables WHERE schemaname = 'identity'").Single());
+        Assert.Empty(Query("SELECT tablename::text AS \"Value\" FROM pg_tables WHERE schemaname = 'identity'"));
     }
 }
